@@ -54,9 +54,7 @@ namespace BCD536HP_Wifi_Updater
         {
             if (hFile != null)
             {
-                // Uses a 12-hour clock with no AM or PM marker, so morning and evening times look
-                // the same.
-                hFile.WriteLine(DateTime.Now.ToString("hh:mm:ss.fff") + "\t" + s);
+                hFile.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + "\t" + s);
             }
         }
 

@@ -48,7 +48,7 @@ namespace BCD536HP_Wifi_Updater
             }
 
             int oldProgress = 0;
-            progress.Value = 100;
+            progress.Value = 0;
             long offset;
             // Progress is offset * 100 / length, taken before the block is sent; e.g. the 3rd
             // block of a 4096-byte file shows 50.
