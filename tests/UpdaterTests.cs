@@ -49,12 +49,7 @@ namespace Tests
 
         public byte[] Read(int size)
         {
-            byte[] buff = new byte[size];
-            for (int offset = 0; offset < size; )
-            {
-                offset += Module.Read(buff, offset, size - offset);
-            }
-            return buff;
+            return WifiModule.Program.Read(Module, size);
         }
 
         /// <summary>Reads one frame at the module's end and answers it with the payload given; returns the request.</summary>

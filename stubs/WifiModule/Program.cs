@@ -91,7 +91,7 @@ namespace WifiModule
             }
         }
 
-        static byte[] Read(SerialPort port, int size)
+        public static byte[] Read(SerialPort port, int size)
         {
             byte[] buff = new byte[size];
             for (int offset = 0; offset < size; )
