@@ -21,6 +21,7 @@ namespace BCD536HP_Wifi_Updater
         byte STX = 0x02;
         byte EOT = 0x04;
         byte ACK = 0x06;
+        byte NAK = 0x15;
         byte CAN = 0x18;
 
         public YModem(System.IO.Ports.SerialPort port)
@@ -129,11 +130,12 @@ namespace BCD536HP_Wifi_Updater
             buff.Add(0x00);
             buff.Add(0x00);
             port.Write(buff.ToArray(), 0, buff.Count);
-            // A NAK or any other byte is ignored, so a block is never resent.
+            // A NAK resends the block; any other byte is ignored.
             for (; ; )
             {
                 int b = port.ReadByte();
                 if (b == ACK) break;
+                if (b == NAK) port.Write(buff.ToArray(), 0, buff.Count);
             }
             BlockNo++;
         }
