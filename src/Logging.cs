@@ -50,7 +50,7 @@ namespace BCD536HP_Wifi_Updater
             return (hFile != null);
         }
 
-        static internal void WriteLen(string s)
+        static internal void WriteLine(string s)
         {
             if (hFile != null)
             {
@@ -58,7 +58,7 @@ namespace BCD536HP_Wifi_Updater
             }
         }
 
-        static internal void WriteBinData(string a, byte[] buff)
+        static internal void WriteBinData(string prefix, byte[] buff)
         {
             StringBuilder strMsg = new StringBuilder();
             foreach (byte b in buff)
@@ -67,7 +67,7 @@ namespace BCD536HP_Wifi_Updater
                 // {0x01, 0xAB} becomes "01 AB ".
                 strMsg.Append(b.ToString("X2") + " ");
             }
-            WriteLen(a + strMsg.ToString());
+            WriteLine(prefix + strMsg.ToString());
         }
 
         static internal void Flush()
