@@ -77,7 +77,7 @@ namespace Tests
         }
     }
 
-    public class JobTests
+    public class UpdateTests
     {
         static Form1 Click(string port, string file, int readTimeout = 3000)
         {
@@ -145,7 +145,7 @@ namespace Tests
                     cable.Answer(0x00);
                     return cable.Module.ReadByte();
                 });
-                Form1 form = Click(cable.Updater, typeof(JobTests).Assembly.Location, 500);
+                Form1 form = Click(cable.Updater, typeof(UpdateTests).Assembly.Location, 500);
                 Assert.StartsWith("Update failed: ", form.toolStripStatusLabel1.Text);
                 Assert.Equal(0x18, module.Result);
                 Assert.False(form.serialPort1.IsOpen || Logging.IsLogging() || !form.buttonUpdate.Enabled);
@@ -164,7 +164,7 @@ namespace Tests
                     cable.Answer(0x01);
                     cable.Module.Write("C");
                 });
-                Form1 form = Click(cable.Updater, typeof(JobTests).Assembly.Location, 500);
+                Form1 form = Click(cable.Updater, typeof(UpdateTests).Assembly.Location, 500);
                 module.Wait();
                 Thread.Sleep(200);
                 Assert.Equal("The module refused the update.", form.toolStripStatusLabel1.Text);
